@@ -203,9 +203,9 @@ namespace AstroHybrid.App.ViewModels
                         StatusMessage = "Converting the game for this processor...";
                         try
                         {
-                            await _installationManager.RepairAsync();
+                            var converted = await _installationManager.RepairAsync();
                             InstallationState = await _installationManager.GetInstallationStateAsync();
-                            StatusMessage = "Ready";
+                            StatusMessage = converted ? "Ready" : "Conversion failed";
                         }
                         catch (Exception ex)
                         {
@@ -472,7 +472,7 @@ namespace AstroHybrid.App.ViewModels
                 InstallationState = await _installationManager.GetInstallationStateAsync();
                 // The reset flag is written to a fresh settings file after the old settings are
                 // deleted, so the next start runs setup again.
-                Settings.FirstRunComplete = false;
+                Settings = new AppSettings { FirstRunComplete = false };
                 _settingsManager.Save(Settings);
                 StatusMessage = "Uninstall complete. Run setup to reinstall.";
             }
