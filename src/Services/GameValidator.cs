@@ -95,7 +95,7 @@ public class GameValidator
         return result;
     }
 
-    private static (string title, string version) SetupParam(string gamePath)
+    private static (string title, string version) TryReadParam(string gamePath)
     {
         try
         {
@@ -113,7 +113,7 @@ public class GameValidator
         {
             // Order sets priority: values from param.sfx overwrite the ReadParam values, and the
             // folder name is used only when no title was found.
-            var (title, version) = SetupParam(gamePath);
+            var (title, version) = TryReadParam(gamePath);
             if (!string.IsNullOrEmpty(title)) gameInfo.TitleId = title;
             if (!string.IsNullOrEmpty(version)) gameInfo.Version = version;
 

@@ -247,7 +247,7 @@ public class AdvancedSettingsViewModel : ViewModelBase
 
     public string MotionNote => "Enables accelerometer/gyroscope input for shake and tilt moves. Disable if your controller doesn't have motion sensors.";
 
-    public string TriggerNote2 => "Enables DualSense trigger effect state reporting. The game ignores L2/R2 without it.";
+    public string TriggerStateNote => "Enables DualSense trigger effect state reporting. The game ignores L2/R2 without it.";
 
     public string ExperimentalWarning => "Experimental features may cause instability. Only enable if you understand the risks and are prepared to debug issues.";
 }
