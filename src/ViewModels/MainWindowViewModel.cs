@@ -491,15 +491,15 @@ namespace AstroHybrid.App.ViewModels
         {
             // The width and height tables line up by index with ResolutionLabels and the
             // resolution list in BuildGraphicsConfigString. Settings.Size stores the index.
-            int[] rw = { 1280, 1600, 1920, 2560 };
-            int[] rh = { 720, 900, 1080, 1440 };
+            int[] widths = { 1280, 1600, 1920, 2560 };
+            int[] heights = { 720, 900, 1080, 1440 };
             // If the screen is smaller than 1280x720, nothing fits and the 1080p default stays.
             int bestSize = 2; // 1920 x 1080
             // This keeps the last, and so the largest, entry that fits in both width and height.
             // For example, a 1920x1200 screen gives index 2, and a 2560x1080 screen also gives 2
             // because 1440 is taller than the screen.
-            for (int i = 0; i < 4; i++)
-                if (rw[i] <= pc.ScreenWidth && rh[i] <= pc.ScreenHeight) bestSize = i;
+            for (int i = 0; i < widths.Length; i++)
+                if (widths[i] <= pc.ScreenWidth && heights[i] <= pc.ScreenHeight) bestSize = i;
 
             // These defaults apply below RTX 20: the game's own upscaler, no frame generation, a
             // 60 FPS target index and Reflex off.
